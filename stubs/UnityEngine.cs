@@ -90,6 +90,7 @@ namespace UnityEngine
 					Destroy(child.gameObject);
 				}
 				gameObject.transform.parent?.children.Remove(gameObject.transform);
+				Engine.objects.Remove(gameObject);
 				gameObject.components.ForEach(c => c.destroyed = true);
 			}
 		}
@@ -275,7 +276,7 @@ namespace UnityEngine
 		internal static List<(Object target, float due)> destroys = new List<(Object, float)>();
 		private static int frame;
 
-		internal static IEnumerable<GameObject> Active() => objects.Where(o => !o.destroyed && o.activeInHierarchy).ToList();
+		internal static IEnumerable<GameObject> Active() => objects.Where(o => o.activeInHierarchy).ToList();
 
 		public static void Run(float seconds)
 		{
@@ -316,7 +317,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			objects.ForEach(o => Object.Destroy(o));
+			objects.ToList().ForEach(o => Object.Destroy(o));
 			objects.Clear();
 			invokes.Clear();
 			destroys.Clear();

@@ -10,6 +10,7 @@ public class iTween : MonoBehaviour
 	private Hashtable args;
 	private float begin;
 	private bool running;
+	private bool isLocal;
 	private Vector3 from;
 	private Vector3 to;
 
@@ -55,7 +56,7 @@ public class iTween : MonoBehaviour
 		if (!running)
 		{
 			running = true;
-			bool isLocal = type != "move" || Get(args, "isLocal", false);
+			isLocal = type != "move" || Get(args, "isLocal", false);
 			from = type == "value" ? new Vector3(Get(args, "from", 0f), 0, 0) : type == "scale" ? transform.localScale : isLocal ? transform.localPosition : transform.position;
 			to = type == "value" ? new Vector3(Get(args, "to", 0f), 0, 0) : type == "shake" ? from : (Vector3)args[type == "move" ? "position" : "scale"];
 		}
@@ -82,7 +83,7 @@ public class iTween : MonoBehaviour
 		switch (type)
 		{
 			case "move":
-				if (Get(args, "isLocal", false))
+				if (isLocal)
 				{
 					transform.localPosition = value;
 				}
