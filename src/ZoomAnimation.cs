@@ -66,6 +66,8 @@ public class ZoomAnimation : MonoBehaviour
 
 	public void Close()
 	{
+		CancelInvoke("StartAnimation");
+
 		// Stops any running scale tween, including the looping one, so it cannot pull against the
 		// close.
 		iTween.Stop(gameObject, "scale");

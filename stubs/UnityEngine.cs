@@ -149,6 +149,7 @@ namespace UnityEngine
 		internal bool started;
 
 		public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
+		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 	}
 
 	// Position is the parent's plus localPosition; scale and rotation are not carried down.

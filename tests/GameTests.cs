@@ -172,5 +172,11 @@ public class GameTests
 		Run("capsule, wait 1.5");
 
 		Assert.Equal(0, newPop.localScale.x);
+
+		// Closed before the pop's ease-down was due.
+		scene.Items.ForEach(i => i.HaveQty = 0);
+		Run("device, wait 1.5, capsule, wait 1, capsule, wait 4, capsule, wait 5.2");
+
+		Assert.Equal(0, newPop.localScale.x);
 	}
 }
