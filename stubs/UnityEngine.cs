@@ -302,8 +302,8 @@ namespace UnityEngine
 				}
 				foreach (var invoke in invokes.Where(v => v.due <= Time.time).ToList())
 				{
-					invokes.Remove(invoke);
-					if (invoke.target != null)
+					// Skips one that an earlier call this frame cancelled.
+					if (invokes.Remove(invoke) && invoke.target != null)
 					{
 						Call(invoke.target, invoke.method);
 					}
