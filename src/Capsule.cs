@@ -187,12 +187,11 @@ public class Capsule : MonoBehaviour
 		float time2 = time * 0.9f;
 		float time3 = time * 0.1f;
 
-		Vector3 v = transform.parent.transform.parent.transform.position;
+		Vector3 v = transform.parent.parent.position;
 		Vector3 v1 = new Vector3(1.0f, 0.1f, 1.0f);
-		Vector3 v2 = new Vector3(1.0f, 1.0f, 1.0f);
 
 		iTween.ScaleTo(door, iTween.Hash("scale", v1, "easeType", "linear", "time", time1));
-		iTween.ScaleTo(door, iTween.Hash("scale", v2, "easeType", "linear", "time", time3, "delay", time1 * 2));
+		iTween.ScaleTo(door, iTween.Hash("scale", Vector3.one, "easeType", "linear", "time", time3, "delay", time1 * 2));
 		iTween.MoveTo(gameObject, iTween.Hash("position", v, "easeType", "linear", "time", time2, "isLocal", false, "delay", time1));
 		iTween.ScaleTo(gameObject, iTween.Hash("scale", Vector3.one * 2.5f, "easeType", "linear", "time", time2, "delay", time1));
 		// The capsule moves to the sub canvas only once the door starts closing; world position is

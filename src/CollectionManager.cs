@@ -66,8 +66,7 @@ public class CollectionManager : MySingletonMonoBehaviour<CollectionManager>
 
 		collectionCamera.enabled = true;
 
-		Vector3 v = new Vector3(0, 0, 0);
-		iTween.MoveTo(gameObject, iTween.Hash("position", v, "easeType", "linear", "time", 0.5f, "isLocal", true, "delay", 0.5f));
+		iTween.MoveTo(gameObject, iTween.Hash("position", Vector3.zero, "easeType", "linear", "time", 0.5f, "isLocal", true, "delay", 0.5f));
 	}
 
 	public void Close()
