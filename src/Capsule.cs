@@ -307,7 +307,6 @@ public class Capsule : MonoBehaviour
 	private void Open2()
 	{
 		float time = 1.4f;
-		float halfiTime = time * 0.8f;
 		// This path is quicker: halves part over 0.56s and the item shrinks to nothing over 0.28s.
 		float preShineTime = time * 0.4f;
 		float shineTime = time * 0.2f;
@@ -410,11 +409,10 @@ public class Capsule : MonoBehaviour
 
 	private void SetCapsuleAlphaValue(float value)
 	{
-		float a = value;
 		// As the shell fades (value 1 to 0), the item's brightness goes from 0 to 1.
 		float b = 1 - value;
 
-		Color c = new Color(1, 1, 1, a);
+		Color c = new Color(1, 1, 1, value);
 
 		upperBack.color = c;
 		upperFront.color = c;

@@ -52,8 +52,7 @@ public class CollectionItem : MonoBehaviour
 		{
 			itemImage.color = new Color(1, 1, 1, 1);
 
-			var sprite = Resources.Load<Sprite>("Sprites/" + item.SpriteName);
-			itemImage.sprite = sprite;
+			itemImage.sprite = Resources.Load<Sprite>("Sprites/" + item.SpriteName);
 
 			isFirstLook = item.IsFirstLook;
 			if (isFirstLook == true)
