@@ -238,7 +238,7 @@ public class Capsule : MonoBehaviour
 		// With time 1.4: halves part over 0.56s, the item grows from 0.7s, smoke clears over 0.7s,
 		// the shell fades from 1.4s over 0.84s, and sound cues fire at 1.12s.
 		float time = 1.4f;
-		float halfiTime = time * 0.8f;
+		float soundDelay = time * 0.8f;
 		float preShineTime = time * 0.6f;
 		float shineTime = time * 0.5f;
 		float fadeTime = time * 0.4f;
@@ -291,7 +291,7 @@ public class Capsule : MonoBehaviour
 
 			newPop.Show();
 
-			MasterAudio.PlaySound("se_new", 1.0f, 1.0f, halfiTime);
+			MasterAudio.PlaySound("se_new", 1.0f, 1.0f, soundDelay);
 		}
 
 		rarityMessage.Show(rarity, shineTime);
@@ -301,7 +301,7 @@ public class Capsule : MonoBehaviour
 		// Taps open again at 2.4s, before the shell fade ends at 2.24s plus its delay.
 		Invoke("EndAction", time + 1.0f);
 
-		AudioManager.Instance.PlaySound("se_fanfare", halfiTime);
+		AudioManager.Instance.PlaySound("se_fanfare", soundDelay);
 	}
 
 	private void Open2()
